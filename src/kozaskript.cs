@@ -352,7 +352,7 @@ public class kozaskript : MonoBehaviour
             exploze();
         }
         // Hits score and trigger effects only while the stick is pushed forward past 0.6.
-        if(joystick.axisY.axisValue>0.6)
+        if(joystick.axisY.axisValue>0.6f)
         {
         if (other.gameObject.tag == "wood" || other.gameObject.tag == "voda" || other.gameObject.tag == "exploze" || other.gameObject.tag == "male" || other.gameObject.tag == "female")
         {
