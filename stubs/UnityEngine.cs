@@ -389,7 +389,10 @@ namespace UnityEngine
 				{
 					timers.Remove(t);
 				}
-				t.due += t.repeat;
+				else
+				{
+					t.due += t.repeat;
+				}
 			}
 		}
 
