@@ -158,7 +158,7 @@ public class kozaskript : MonoBehaviour
                 }
             }
         }
-        // Forward joystick speed is 15 while the ram is active and 8.5 otherwise.
+        // Forward joystick speed is 15 while the ram is active, 0 in its first 0.1 s and 8.5 otherwise.
         if (controller.isGrounded)
         {
             if (skokk == true)
@@ -166,7 +166,7 @@ public class kozaskript : MonoBehaviour
                 moveDirection.y = jumpSpeed;
                 joystick.axisY.speed = 15;
             }
-            else
+            else if (skokZastavit == false)
             {
                 joystick.axisY.speed = 8.5f;
             }
@@ -232,9 +232,9 @@ public class kozaskript : MonoBehaviour
             Reklama = true;
             CancelInvoke("showAd");
             Fetch();
+            // Reklama blocks further ads for 30 s after one is shown.
+            Invoke("ReklamaFalse", 30f);
         }
-        // Reklama blocks further ads for 30 s after one is shown.
-        Invoke("ReklamaFalse", 30f);
     }
 
     void ReklamaFalse()

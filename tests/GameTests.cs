@@ -112,7 +112,7 @@ public class GameTests
 		Host.Step(0.02f);
 		Host.Press(KeyCode.Space);
 		Assert.Equal("ramAttack", animation.playing);
-		Assert.Equal(8.5f, koza.joystick.axisY.speed);
+		Assert.Equal(0f, koza.joystick.axisY.speed);
 		Host.Run(0.14f);
 		Assert.Equal(15f, koza.joystick.axisY.speed);
 		Host.Run(0.6f);
