@@ -14,8 +14,8 @@ public class kozaskript : MonoBehaviour
     private bool pauzaBool;
     public GameObject[] ovladani;
     public GameObject[] pauseObj;
-    private bool skokk;
-    private bool skokkk;
+    private bool skokAktivni;
+    private bool skokBezi;
     private bool skokZastavit;
     public ETCJoystick joystick;
     public AudioClip[] klipy;
@@ -161,7 +161,7 @@ public class kozaskript : MonoBehaviour
         // Forward joystick speed is 15 while the ram is active, 0 in its first 0.1 s and 8.5 otherwise.
         if (controller.isGrounded)
         {
-            if (skokk == true)
+            if (skokAktivni == true)
             {
                 moveDirection.y = jumpSpeed;
                 joystick.axisY.speed = 15;
@@ -178,7 +178,7 @@ public class kozaskript : MonoBehaviour
     }
     public void pohyb()
     {
-        if(skokk==false)
+        if(skokAktivni==false)
         {
             GetComponent<Animation>().Play("run");
         }
@@ -252,13 +252,13 @@ public class kozaskript : MonoBehaviour
         Application.LoadLevel("menu");
     }
     /// <summary>
-    /// Ram sequence. At 0 s forward speed stops and ramAttack plays. At 0.1 s skokx arms skokk. At
-    /// 0.7 s skok2 disarms it. At 1 s skok3 clears skokkk, so a new ram can start only after a full
-    /// second.
+    /// Ram sequence. At 0 s forward speed stops and ramAttack plays. At 0.1 s skokx arms
+    /// skokAktivni. At 0.7 s skok2 disarms it. At 1 s skok3 clears skokBezi, so a new ram can start
+    /// only after a full second.
     /// </summary>
     public void skok()
     {
-        if (skokkk == true)
+        if (skokBezi == true)
         {
             return;
         }
@@ -267,7 +267,7 @@ public class kozaskript : MonoBehaviour
 
         Invoke("skok3", 1f);
         Invoke("skok2", 0.7f);
-        skokkk = true;
+        skokBezi = true;
         skokZastavit = true;
         GetComponent<Animation>().Play("ramAttack");
         Invoke("skokx", 0.1f);
@@ -276,13 +276,13 @@ public class kozaskript : MonoBehaviour
     public void skokx()
     {
         skokZastavit = false;
-        skokk = true;
+        skokAktivni = true;
         joystick.axisY.speed = 8.5f;
     }
     public void skok2()
     {
 
-        skokk = false;
+        skokAktivni = false;
         // Counts as running when pushed forward, or back past a -0.1 dead zone.
         if (joystick.axisY.axisValue > 0 || joystick.axisY.axisValue < -0.1)
         {
@@ -297,7 +297,7 @@ public class kozaskript : MonoBehaviour
     void skok3()
     {
 
-        skokkk = false;
+        skokBezi = false;
         if (joystick.axisY.axisValue > 0 || joystick.axisY.axisValue < -0.1)
         {
             GetComponent<Animation>().Play("run");
@@ -340,12 +340,12 @@ public class kozaskript : MonoBehaviour
         }
     }
     /// <summary>
-    /// While skokk is set, the hit object must have a Rigidbody. Scored tags need an AudioSource,
-    /// and "male"/"female" also need vypniPostavu.
+    /// While skokAktivni is set, the hit object must have a Rigidbody. Scored tags need an
+    /// AudioSource, and "male"/"female" also need vypniPostavu.
     /// </summary>
     void OnCollisionEnter(Collision other)
     {
-        if (skokk == true)
+        if (skokAktivni == true)
         {
             // The push uses 3× the goat's local x and z position plus a fixed 70 upward.
             other.gameObject.GetComponent<Rigidbody>().AddForce(new Vector3(gameObject.transform.localPosition.x * 3, 70, gameObject.transform.localPosition.z * 3));
