@@ -28,8 +28,8 @@ public class kozaskript : MonoBehaviour
     private int konecnySkore;
     private bool posun;
     public UILabel odpocetCasuLabel;
-    private string cass;
-    private bool timerr;
+    private string cas;
+    private bool timerBezi;
     public UILabel odpocetLabel;
     private bool reklama2 = true;
     private Vector3 MovePosition;
@@ -103,7 +103,7 @@ public class kozaskript : MonoBehaviour
         odpocetLabel.text = "1";
         yield return new WaitForSeconds(1);
         odpocetLabel.gameObject.SetActive(false);
-        timerr = true;
+        timerBezi = true;
         pauseObj[1].SetActive(true);
         pauseObj[2].SetActive(true);
         ovladani[0].SetActive(true);
@@ -121,7 +121,7 @@ public class kozaskript : MonoBehaviour
         {
             skok();
         }
-        if (timerr == true)
+        if (timerBezi == true)
         {
             if (timer >= 0)
             {
@@ -129,15 +129,15 @@ public class kozaskript : MonoBehaviour
                 int min = Mathf.FloorToInt((timer / 60) % 60);
 
                 // Index 1 picks sec, so 125.4 s shows "2:05".
-                cass = "" + min + (string.Format(":{1:00}", min, sec));
-                odpocetCasuLabel.text = cass;
+                cas = "" + min + (string.Format(":{1:00}", min, sec));
+                odpocetCasuLabel.text = cas;
 
                 // Time.deltaTime is zero while paused (timeScale 0), so the round clock stops.
                 timer = timer - 1.00f * Time.deltaTime;
                 // The round ends below one second, so the label's last value is 0:01.
                 if (timer <1)
                 {
-                    timerr = false;
+                    timerBezi = false;
                     // PlayerPrefs.GetInt returns 0 for a missing key, so the first finished round
                     // always saves. Only a higher score overwrites.
                     if (PlayerPrefs.GetInt("skore") < konecnySkore)
