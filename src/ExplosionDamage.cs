@@ -34,7 +34,7 @@ using System.Collections;
 		      // This way you don't need CharacterControllers or rigidbodies on every damagable object.
 		      if (!isRemote)
 				{
-				hit.SendMessageUpwards("ApplyDamage", (object) hitPoints, SendMessageOptions.DontRequireReceiver);
+				hit.SendMessageUpwards("ApplyDamage", hitPoints, SendMessageOptions.DontRequireReceiver);
 				}
 		   } 
 		   

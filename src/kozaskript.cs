@@ -327,7 +327,7 @@ public class kozaskript : MonoBehaviour
 
             if (!isRemote)
             {
-                hit.SendMessageUpwards("ApplyDamage", (object)hitPoints, SendMessageOptions.DontRequireReceiver);
+                hit.SendMessageUpwards("ApplyDamage", hitPoints, SendMessageOptions.DontRequireReceiver);
             }
         }
 
